@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CaveTroll : BruteEnemyMinion
+{
+	// Use this for initialization
+	protected override void Start() {
+		base.Start();
+	}
+}

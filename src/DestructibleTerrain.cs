@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DestructibleTerrain : Actor {
+	public override void TakeDamage(Attack attack, Transform attacker) {
+		Debug.Log("Hit terrain");
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using CustomAudio;
+
+public class LevelController : MonoBehaviour {
+	public string musicName = "";
+	
+	private void Start() {
+		AudioManager.Instance.PlayMusic(musicName, true);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MeleeTribesman : NormalEnemyMinion
+{
+	protected override void Start()
+	{
+		base.Start();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RangedTribesman : RangedEnemyMinion
+{
+	protected override void Start()
+	{
+		base.Start();
+	}
+}
