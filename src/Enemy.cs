@@ -52,4 +52,12 @@ public class Enemy : Actor {
 		// And then self-destruct.
 		base.Die (shouldDestroy);
 	}
+	
+	// Die(true) without calling an override of Die again.
+	protected void DieAndDestroy() {
+		if (Player != null) {
+			Player.GainExperience(ExperienceWorth);
+		}
+		base.Die(true);
+	}
 }

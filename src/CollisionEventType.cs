@@ -1,0 +1,5 @@
+public enum CollisionEventType {
+	Enter,
+	Exit,
+	Stay
+}

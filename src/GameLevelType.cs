@@ -1,0 +1,5 @@
+public enum GameLevelType {
+	Area,
+	Boss,
+	Shop
+}

@@ -1,0 +1,5 @@
+public enum PlayerAttackActionType {
+	Light,
+	Heavy,
+	Bash
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SaveDataVisualizer : MonoBehaviour
+{
+    public Text label;
+    public GameObject highlight;
+
+    private void Awake()
+    {
+        // Hidden until focused
+        highlight.SetActive(false);
+    }
+
+    public void Setup(SaveData data, int slot)
+    {
+        label.text = "Slot " + (slot + 1) + "\n";
+
+        if (data == null) label.text += "Empty";
+        else label.text += "Level " + data.level;
+    }
+
+    public void Focus()
+    {
+        highlight.SetActive(true);
+    }
+
+    public void Defocus()
+    {
+        highlight.SetActive(false);
+    }
+}

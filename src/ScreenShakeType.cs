@@ -1,0 +1,4 @@
+public enum ScreenShakeType {
+	Timed,
+	Continuous
+}

@@ -1,0 +1,5 @@
+public class UIEvent
+{
+    public string controlName;
+    public float floatValue;
+}

@@ -1,0 +1,11 @@
+public enum UIInputType
+{
+    Up,
+    Down,
+    Left,
+    Right,
+    Select,
+    Back,
+    Menu,
+    Delete
+}
