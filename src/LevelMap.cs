@@ -35,22 +35,17 @@ public class LevelMap : MonoBehaviour
             return;
         }
 
-        if (UIMenu.Top != null || SceneTransitioner.IsTransitioning())
-        {
-            menuWasOpen = true;
-            return;
-        }
-
-        // The button that closed a menu is not for the map
-        if (menuWasOpen)
-        {
-            menuWasOpen = false;
-            return;
-        }
+        // The button that closed a menu this frame or the last is not for the map
+        if (UIMenu.Top != null || menuWasOpen || SceneTransitioner.IsTransitioning()) return;
 
         if (Input.GetButtonDown("M_Left")) MoveFocus(-1);
         else if (Input.GetButtonDown("M_Right")) MoveFocus(1);
         else if (Input.GetButtonDown("M_Select")) LevelsManager.Instance.PlayLevel(focusedIndex);
+    }
+
+    private void LateUpdate()
+    {
+        menuWasOpen = UIMenu.Top != null;
     }
 
     private void MoveFocus(int direction)

@@ -420,6 +420,7 @@ public class PlayerActor : Actor {
 			level++;
 			SaveDataManager.ActiveSave.freeSkillPoints++;
 		}
+		SaveStats();
 	}
 
 	public void SaveStats () {

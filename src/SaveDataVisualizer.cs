@@ -6,12 +6,6 @@ public class SaveDataVisualizer : MonoBehaviour
     public Text label;
     public GameObject highlight;
 
-    private void Awake()
-    {
-        // Hidden until focused
-        highlight.SetActive(false);
-    }
-
     public void Setup(SaveData data, int slot)
     {
         label.text = "Slot " + (slot + 1) + "\n";

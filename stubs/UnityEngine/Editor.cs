@@ -1,5 +1,5 @@
 // Stand-in for Unity's inspector attributes, immediate-mode GUI and Gizmos. GUI draws nothing: Button returns true
-// on the frame the host clicks a label starting with the same text; Gizmos only take their calls.
+// on the frame the host clicks its label (or the label's text before a ':'); Gizmos only take their calls.
 using System;
 using System.Collections.Generic;
 
@@ -48,7 +48,7 @@ namespace UnityEngine
     {
         static List<string> clicks = new List<string>();
 
-        // Host only: clicks the first button drawn in the next frame whose label starts with the text
+        // Host only: clicks the button drawn in the next frame whose label is the text, or the text then ':'
         public static void Click(string labelStart)
         {
             clicks.Add(labelStart);
@@ -61,7 +61,7 @@ namespace UnityEngine
 
         public static bool Button(Rect position, string text)
         {
-            int index = clicks.FindIndex(c => text.StartsWith(c, StringComparison.OrdinalIgnoreCase));
+            int index = clicks.FindIndex(c => text.Equals(c, StringComparison.OrdinalIgnoreCase) || text.StartsWith(c + ":", StringComparison.OrdinalIgnoreCase));
             if (index < 0)
             {
                 return false;

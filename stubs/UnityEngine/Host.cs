@@ -158,18 +158,20 @@ namespace UnityEngine
             }
 
             List<Collider2D> colliders = ActiveBehaviours().OfType<Collider2D>().Where(Live).ToList();
+            List<Rigidbody2D> bodies = colliders.Select(c => c.GetComponentInParent<Rigidbody2D>()).ToList();
+            List<Bounds> bounds = colliders.Select(c => c.bounds).ToList();
             HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.GetComponentInParent<Rigidbody2D>(), bodyB = b.GetComponentInParent<Rigidbody2D>();
+                    Rigidbody2D bodyA = bodies[i], bodyB = bodies[j];
                     if ((!a.isTrigger && !b.isTrigger) || (bodyA == null && bodyB == null) || (bodyA != null && bodyA == bodyB))
                     {
                         continue;
                     }
-                    if (!a.bounds.Intersects(b.bounds))
+                    if (!bounds[i].Intersects(bounds[j]))
                     {
                         continue;
                     }
@@ -270,13 +272,13 @@ namespace UnityEngine
             objects.Remove(go);
         }
 
-        // Destroys the scene's objects; those kept by DontDestroyOnLoad stay unless everything is asked
+        // Destroys the scene's objects; those kept by DontDestroyOnLoad stay unless everything is asked (prefabs always stay)
         internal static void Unload(bool everything)
         {
             foreach (GameObject go in objects.ToArray())
             {
                 GameObject root = go.transform.root.gameObject;
-                if (go.transform.parent == null && !go.destroyed && (everything || (!root.keepOnLoad && !root.isPrefab)))
+                if (go.transform.parent == null && !go.destroyed && !root.isPrefab && (everything || !root.keepOnLoad))
                 {
                     DestroyTree(go);
                 }
@@ -285,7 +287,7 @@ namespace UnityEngine
             contacts.Clear();
         }
 
-        // Host only (tests): destroys every object and sets time, input and scenes back to the start
+        // Host only (tests): destroys every scene object and sets time, input and scenes back to the start
         public static void Reset()
         {
             Unload(true);

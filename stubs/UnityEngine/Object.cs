@@ -174,7 +174,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
             {
                 return false;
             }
@@ -199,7 +199,7 @@ namespace UnityEngine
             {
                 return IsSerializableType(t.GetGenericArguments()[0]);
             }
-            return t.IsClass && !typeof(Delegate).IsAssignableFrom(t) && t.IsSerializable;
+            return t.IsClass && !typeof(Delegate).IsAssignableFrom(t) && (t.Attributes & TypeAttributes.Serializable) != 0;
         }
 
         static void CopyFields(object source, object target, Type type, Dictionary<Object, Object> map)
