@@ -9,7 +9,7 @@ static partial class Scenes
 {
     // The parts of every level: the camera within the level's boundaries, the menus, the player
 
-    static void LevelBase(float left, float right, float playerX)
+    internal static void LevelBase(float left, float right, float playerX)
     {
         GameObject camera = Make("Main Camera", new Vector3(playerX, 0, -10));
         camera.tag = "MainCamera";
@@ -25,7 +25,7 @@ static partial class Scenes
         MakePlayer(new Vector3(playerX, -2, 0));
     }
 
-    static PlayerActor MakePlayer(Vector3 position)
+    internal static PlayerActor MakePlayer(Vector3 position)
     {
         PlayerActor player = MakeActor<PlayerActor>("Player", position, Assets.Player, new Vector2(5, 3), 100);
         player.tag = "Player";
@@ -40,7 +40,7 @@ static partial class Scenes
         return player;
     }
 
-    static PlayerActor.Combo Combo(string comboString, Attack attack, string animationName)
+    internal static PlayerActor.Combo Combo(string comboString, Attack attack, string animationName)
     {
         PlayerActor.Combo combo = new PlayerActor.Combo();
         combo.comboString = comboString;
@@ -50,7 +50,7 @@ static partial class Scenes
     }
 
     // An arena: its enemies sleep until the player crosses its trigger zone, the camera is held within 10 of its centre
-    static Arena MakeArena(string name, float x, float triggerOffset, bool endsLevel, params Enemy[] enemies)
+    internal static Arena MakeArena(string name, float x, float triggerOffset, bool endsLevel, params Enemy[] enemies)
     {
         GameObject go = Make(name, new Vector3(x, 0, 0));
         GameObject zone = Make("Trigger Zone", new Vector3(triggerOffset, 0, 0), go.transform);
@@ -74,7 +74,7 @@ static partial class Scenes
 
     // Enemies
 
-    static T Minion<T>(string name, Vector3 position, SkeletonDataAsset data, int health, float speed, int experience) where T : EnemyMinion
+    internal static T Minion<T>(string name, Vector3 position, SkeletonDataAsset data, int health, float speed, int experience) where T : EnemyMinion
     {
         T minion = MakeActor<T>(name, position, data, new Vector2(2, 3), health);
         minion.moveSpeed = speed;
@@ -82,7 +82,7 @@ static partial class Scenes
         return minion;
     }
 
-    static MeleeTribesman Melee(string name, Vector3 position)
+    internal static MeleeTribesman Melee(string name, Vector3 position)
     {
         MeleeTribesman melee = Minion<MeleeTribesman>(name, position, Assets.MeleeTribesman, 30, 6, 3);
         melee.attackAnimationNames = new string[] { "Attack Swing", "Attack Stab" };
@@ -90,7 +90,7 @@ static partial class Scenes
         return melee;
     }
 
-    static RangedTribesman Ranged(string name, Vector3 position)
+    internal static RangedTribesman Ranged(string name, Vector3 position)
     {
         RangedTribesman ranged = Minion<RangedTribesman>(name, position, Assets.RangedTribesman, 20, 5, 3);
         ranged.projectile = Assets.AxeProjectile;
@@ -98,7 +98,7 @@ static partial class Scenes
         return ranged;
     }
 
-    static CaveTroll Troll(string name, Vector3 position)
+    internal static CaveTroll Troll(string name, Vector3 position)
     {
         CaveTroll troll = Minion<CaveTroll>(name, position, Assets.CaveTroll, 60, 4, 6);
         troll.fistAttack = Hit(6, 20);
@@ -107,7 +107,7 @@ static partial class Scenes
         return troll;
     }
 
-    static StoneGolem Golem(string name, Vector3 position)
+    internal static StoneGolem Golem(string name, Vector3 position)
     {
         StoneGolem golem = Minion<StoneGolem>(name, position, Assets.StoneGolem, 60, 3, 6);
         golem.fistAttack = Hit(6, 20);
@@ -117,7 +117,7 @@ static partial class Scenes
         return golem;
     }
 
-    static Bat MakeBat(string name, Vector3 position)
+    internal static Bat MakeBat(string name, Vector3 position)
     {
         Bat bat = Minion<Bat>(name, position, Assets.Bat, 10, 8, 2);
         bat.attack = Hit(2, 5);
@@ -127,7 +127,7 @@ static partial class Scenes
 
     // The gameplay level: three arenas with every minion kind, the traps, a health pickup, stairs and a boulder between them
 
-    static void ForestScene()
+    internal static void ForestScene()
     {
         LevelBase(-10, 100, 0);
 
@@ -176,7 +176,7 @@ static partial class Scenes
 
     // The bosses, each in an arena that ends its level
 
-    static void CyclopsScene()
+    internal static void CyclopsScene()
     {
         LevelBase(-20, 20, -5);
         CyclopsBoss cyclops = MakeActor<CyclopsBoss>("Cyclops", new Vector3(5, -2, 0), Assets.Cyclops, new Vector2(5, 5), 150);
@@ -192,7 +192,7 @@ static partial class Scenes
         MakeArena("Cyclops Arena", 0, -5, true, cyclops);
     }
 
-    static void TribalChiefScene()
+    internal static void TribalChiefScene()
     {
         LevelBase(-20, 20, -5);
         TribalChiefBoss chief = MakeActor<TribalChiefBoss>("Tribal Chief", new Vector3(5, -2, 0), Assets.TribalChief, new Vector2(4, 4), 150);
@@ -208,7 +208,7 @@ static partial class Scenes
         MakeArena("Tribal Chief Arena", 0, -5, true, chief);
     }
 
-    static void TitanScene()
+    internal static void TitanScene()
     {
         LevelBase(-20, 20, -5);
         TitanBoss titan = MakeActor<TitanBoss>("Titan", new Vector3(6, -1.5f, 0), Assets.Titan, new Vector2(3, 6), 100);
@@ -236,7 +236,7 @@ static partial class Scenes
 
     // Cinematics: a skeleton whose "Animation" keys the sound events and "Finish"
 
-    static void CinematicScene<T>(string name, SkeletonDataAsset data) where T : Cinematic
+    internal static void CinematicScene<T>(string name, SkeletonDataAsset data) where T : Cinematic
     {
         GameObject go = Make(name, Vector3.zero);
         Skeleton(go, data);
@@ -245,7 +245,7 @@ static partial class Scenes
     }
 
     // The credits scroll up until the ending text reaches the middle of the screen
-    static void CreditsScene()
+    internal static void CreditsScene()
     {
         GameObject go = Make("Credits", Vector3.zero);
         Make("Credits Text", new Vector3(0, -6, 0), go.transform).AddComponent<Text>().text = "A beat-'em-up\nThanks for playing";

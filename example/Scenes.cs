@@ -104,7 +104,7 @@ static partial class Scenes
         return actor;
     }
 
-    static void MenuCamera()
+    internal static void MenuCamera()
     {
         GameObject camera = Make("Main Camera", new Vector3(0, 0, -10));
         camera.tag = "MainCamera";
@@ -158,7 +158,7 @@ static partial class Scenes
     }
 
     // Music loops; the menu sounds are short
-    static AudioSample Sample(string name, string category)
+    internal static AudioSample Sample(string name, string category)
     {
         AudioSample sample = new AudioSample();
         sample.name = name;
@@ -169,7 +169,7 @@ static partial class Scenes
     }
 
     // The levels asset: each level's scenes in order, with their music
-    static LevelsManager Levels()
+    internal static LevelsManager Levels()
     {
         LevelsManager levels = ScriptableObject.CreateInstance<LevelsManager>();
         levels.levels.Add(Level("The Forest", GameLevelType.Area, "Intro Cinematic", "Music_Intro", "Forest", "Music_Forest"));
@@ -179,7 +179,7 @@ static partial class Scenes
         return levels;
     }
 
-    static LevelsManager.Level Level(string name, GameLevelType type, params string[] scenesAndMusic)
+    internal static LevelsManager.Level Level(string name, GameLevelType type, params string[] scenesAndMusic)
     {
         LevelsManager.Level level = new LevelsManager.Level();
         level.name = name;
@@ -196,7 +196,7 @@ static partial class Scenes
 
     // The first scene: the logo fades in and out
 
-    static void IntroScene()
+    internal static void IntroScene()
     {
         MenuCamera();
         GameObject intro = Make("Intro", Vector3.zero);
@@ -206,7 +206,7 @@ static partial class Scenes
         loader.logoImage.color = new Color(1, 1, 1, 0);
     }
 
-    static void MainMenuScene()
+    internal static void MainMenuScene()
     {
         MenuCamera();
         Transform canvas = Make("Canvas", Vector3.zero).transform;
@@ -228,7 +228,7 @@ static partial class Scenes
         Make("Menu Input", Vector3.zero).AddComponent<MenuInput>().firstMenu = main;
     }
 
-    static void LevelMapScene()
+    internal static void LevelMapScene()
     {
         MenuCamera();
         Make("Level Music", Vector3.zero).AddComponent<LevelController>().musicName = "Music_Map";
@@ -274,7 +274,7 @@ static partial class Scenes
     // Menus
 
     // A menu with a button per name, top to bottom, each with its highlight
-    static T Menu<T>(string name, Transform parent, params string[] buttons) where T : UIMenu
+    internal static T Menu<T>(string name, Transform parent, params string[] buttons) where T : UIMenu
     {
         GameObject go = Make(name, Vector3.zero, parent);
         for (int i = 0; i < buttons.Length; i++)
@@ -284,7 +284,7 @@ static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    static T Button<T>(string name, Transform parent, int row) where T : UIButton
+    internal static T Button<T>(string name, Transform parent, int row) where T : UIButton
     {
         GameObject go = Make(name, new Vector3(0, -row, 0), parent);
         T button = go.AddComponent<T>();
@@ -293,7 +293,7 @@ static partial class Scenes
         return button;
     }
 
-    static StatsButton StatButton(string name, Transform parent, int row)
+    internal static StatsButton StatButton(string name, Transform parent, int row)
     {
         StatsButton button = Button<StatsButton>(name, parent, row);
         button.maxText = Hidden(Make("Max", Vector3.zero, button.transform));
@@ -304,7 +304,7 @@ static partial class Scenes
     }
 
     // The options menu and the three menus it opens, closed until opened
-    static OptionsMenu Options(Transform canvas, GameObject shade)
+    internal static OptionsMenu Options(Transform canvas, GameObject shade)
     {
         OptionsMenu options = Menu<OptionsMenu>("OptionsMenu", canvas, "AudioButton", "ControlsButton", "CombosButton");
         options.shadeOverlay = shade;
@@ -319,7 +319,7 @@ static partial class Scenes
     }
 
     // The pause menu and the rune menu of a level, opened by their buttons
-    static void LevelMenus()
+    internal static void LevelMenus()
     {
         Transform canvas = Make("Canvas", Vector3.zero).transform;
         GameObject shade = Hidden(Make("Shade Overlay", Vector3.zero, canvas));
