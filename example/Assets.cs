@@ -127,7 +127,7 @@ static class Assets
     {
         AxeProjectile = Scenes.Body("Axe Projectile", Vector3.zero, new Vector2(1, 1));
         AxeProjectile axe = AxeProjectile.AddComponent<AxeProjectile>();
-        axe.attack = Scenes.Hit(5, 10);
+        axe.attack = Scenes.Hit(5, 20);
         axe.visualObject = Scenes.Make("Visual", Vector3.zero, AxeProjectile.transform);
         axe.visualObject.AddComponent<SpriteRenderer>().sprite = Sprite("axe");
         Host.Prefab(AxeProjectile);

@@ -86,7 +86,7 @@ static partial class Scenes
     {
         MeleeTribesman melee = Minion<MeleeTribesman>(name, position, Assets.MeleeTribesman, 30, 6, 3);
         melee.attackAnimationNames = new string[] { "Attack Swing", "Attack Stab" };
-        melee.attack = Hit(4, 10);
+        melee.attack = Hit(4, 20);
         return melee;
     }
 
@@ -120,7 +120,7 @@ static partial class Scenes
     internal static Bat MakeBat(string name, Vector3 position)
     {
         Bat bat = Minion<Bat>(name, position, Assets.Bat, 10, 8, 2);
-        bat.attack = Hit(2, 5);
+        bat.attack = Hit(2, 15);
         bat.deathSplatPrefab = Assets.BatDeathSplat;
         return bat;
     }
@@ -138,7 +138,7 @@ static partial class Scenes
         GameObject spikes = Make("Spike Trap", new Vector3(33, -2, 0));
         Box(spikes, new Vector2(2, 1), Vector2.zero, true);
         SpikeTrap spikeTrap = Assets.Clips(spikes.AddComponent<SpikeTrap>());
-        spikeTrap.attack = Hit(5, 10);
+        spikeTrap.attack = Hit(5, 20);
         spikeTrap.damagesEnemies = true;
         spikeTrap.spikes = new GameObject[3];
         for (int i = 0; i < 3; i++)
@@ -211,7 +211,7 @@ static partial class Scenes
     internal static void TitanScene()
     {
         LevelBase(-20, 20, -5);
-        TitanBoss titan = MakeActor<TitanBoss>("Titan", new Vector3(6, -1.5f, 0), Assets.Titan, new Vector2(3, 6), 100);
+        TitanBoss titan = MakeActor<TitanBoss>("Titan", new Vector3(3, -1.5f, 0), Assets.Titan, new Vector2(3, 6), 100);
         titan.bodyRenderer = Make("Body Renderer", Vector3.zero, titan.transform).AddComponent<SkeletonPartsRenderer>();
         titan.bodyRenderer.gameObject.AddComponent<MeshRenderer>();
         titan.armsRenderer = Make("Arms Renderer", Vector3.zero, titan.transform).AddComponent<SkeletonPartsRenderer>();
@@ -228,8 +228,8 @@ static partial class Scenes
         titan.orbInitiatorPrefab = Assets.TitanOrbInitiator;
         titan.fistAttack = Hit(8, 20);
         titan.bashShockwaveAttack = Hit(6, 20, Attack.AttackType.Bash);
-        titan.bashShardsAttack = Hit(4, 10);
-        titan.fallingStoneAttack = Hit(3, 10);
+        titan.bashShardsAttack = Hit(4, 20);
+        titan.fallingStoneAttack = Hit(3, 20);
         titan.experienceWorth = 20;
         MakeArena("Titan Arena", 0, -5, true, titan);
     }

@@ -16,7 +16,7 @@ using Spine.Unity;
 
 static class Program
 {
-    static void Main()
+    internal static void Main()
     {
         // Tests and tries keep their saves elsewhere
         string dataPath = Environment.GetEnvironmentVariable("BEATEMUP_DATA");

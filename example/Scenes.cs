@@ -288,7 +288,9 @@ static partial class Scenes
     {
         GameObject go = Make(name, new Vector3(0, -row, 0), parent);
         T button = go.AddComponent<T>();
-        button.highlight = Hidden(Make("Highlight", Vector3.zero, go.transform));
+        // The first control of a list starts highlighted
+        button.highlight = Make("Highlight", Vector3.zero, go.transform);
+        button.highlight.SetActive(row == 0);
         button.highlight.AddComponent<Image>();
         return button;
     }
