@@ -22,11 +22,6 @@ public class UIMenu : MonoBehaviour
         }
     }
 
-    public bool IsOpen
-    {
-        get { return openMenus.Contains(this); }
-    }
-
     protected virtual void Start()
     {
     }

@@ -20,16 +20,5 @@ namespace Spine
         {
             get { return name; }
         }
-
-        public float Duration
-        {
-            get { return duration; }
-            set { duration = value; }
-        }
-
-        public List<Event> Events
-        {
-            get { return events; }
-        }
     }
 }

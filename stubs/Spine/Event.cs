@@ -33,10 +33,5 @@ namespace Spine
         {
             get { return data; }
         }
-
-        public float Time
-        {
-            get { return time; }
-        }
     }
 }

@@ -9,16 +9,6 @@ namespace Spine
         internal List<Animation> animations = new List<Animation>();
         internal List<EventData> events = new List<EventData>();
 
-        public List<Animation> Animations
-        {
-            get { return animations; }
-        }
-
-        public List<EventData> Events
-        {
-            get { return events; }
-        }
-
         // Returns null when there is no animation of that name.
         public Animation FindAnimation(string animationName)
         {

@@ -7,6 +7,7 @@ namespace Spine
         internal Animation animation;
         internal int trackIndex;
         internal bool loop;
+        // Seconds played, not wrapped by loops.
         internal float trackTime;
         internal float mixDuration;
         // Set by the first update, which also raises the events keyed at time 0.
@@ -22,24 +23,6 @@ namespace Spine
         public Animation Animation
         {
             get { return animation; }
-        }
-
-        public int TrackIndex
-        {
-            get { return trackIndex; }
-        }
-
-        public bool Loop
-        {
-            get { return loop; }
-            set { loop = value; }
-        }
-
-        // Seconds played, not wrapped by loops.
-        public float TrackTime
-        {
-            get { return trackTime; }
-            set { trackTime = value; }
         }
 
         // Kept and ignored: nothing is blended.

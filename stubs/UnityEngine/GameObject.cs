@@ -15,10 +15,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -28,16 +24,7 @@ namespace UnityEngine
             Host.Register(this);
         }
 
-        public GameObject(string name, params Type[] componentTypes) : this(name)
-        {
-            foreach (Type t in componentTypes)
-            {
-                AddComponent(t);
-            }
-        }
-
         public Transform transform { get { return transformComponent; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy
@@ -172,16 +159,10 @@ namespace UnityEngine
             get { return enabledValue; }
             set { enabledValue = value; }
         }
-
-        public bool isActiveAndEnabled { get { return enabledValue && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class ScriptableObject : Object

@@ -109,7 +109,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.time += Time.deltaTime;
 
             foreach (Behaviour b in ActiveBehaviours())
             {
@@ -292,7 +291,6 @@ namespace UnityEngine
         {
             Unload(true);
             Time.timeScale = 1;
-            Time.time = 0;
             Time.frameCount = 0;
             QuitRequested = false;
             Input.ReleaseAll();

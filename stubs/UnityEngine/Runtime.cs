@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -11,33 +10,26 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1;
-        public static float time;
         public static int frameCount;
 
         public static float deltaTime { get { return Host.FrameTime * timeScale; } }
         public static float unscaledDeltaTime { get { return Host.FrameTime; } }
-        public static float fixedDeltaTime { get { return deltaTime; } }
     }
 
     public enum KeyCode
     {
         None,
-        BackQuote,
-        Escape,
-        Return,
-        Space
+        BackQuote
     }
 
     public static class Input
     {
         static Dictionary<string, float> held = new Dictionary<string, float>();
         static HashSet<string> pressed = new HashSet<string>();
-        static HashSet<string> released = new HashSet<string>();
         static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         public static bool GetButton(string buttonName) { return GetAxisRaw(buttonName) != 0; }
         public static bool GetButtonDown(string buttonName) { return pressed.Contains(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return released.Contains(buttonName); }
         public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
 
         public static float GetAxisRaw(string axisName)
@@ -47,7 +39,6 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
 
         // Host only: holds a button (value 1) or sets an axis until released
         public static void Hold(string name, float value = 1)
@@ -62,10 +53,7 @@ namespace UnityEngine
         // Host only: lets go of a button or axis
         public static void Release(string name)
         {
-            if (held.Remove(name))
-            {
-                released.Add(name);
-            }
+            held.Remove(name);
         }
 
         // Host only: a key pressed in the next frame
@@ -77,7 +65,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             pressed.Clear();
-            released.Clear();
             keysDown.Clear();
         }
 
@@ -144,7 +131,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1920;
-        public static int height = 1080;
     }
 
     // Public fields, as Unity's JsonUtility writes them
@@ -163,15 +149,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonSerializer.Deserialize<T>(json, Options(false));
-        }
-
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            object source = JsonSerializer.Deserialize(json, target.GetType(), Options(false));
-            foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                f.SetValue(target, f.GetValue(source));
-            }
         }
     }
 }

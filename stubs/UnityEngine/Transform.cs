@@ -25,8 +25,6 @@ namespace UnityEngine
             set { localRotation = value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
-
         public Vector3 lossyScale
         {
             get
@@ -49,13 +47,6 @@ namespace UnityEngine
         public Transform root
         {
             get { return parentTransform == null ? this : parentTransform.root; }
-        }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)

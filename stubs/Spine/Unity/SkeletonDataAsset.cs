@@ -22,22 +22,22 @@ namespace Spine.Unity
                 if (eventData == null)
                 {
                     eventData = new EventData(eventName);
-                    skeletonData.Events.Add(eventData);
+                    skeletonData.events.Add(eventData);
                 }
 
                 // Keep the events in time order.
-                int index = animation.Events.Count;
-                while (index > 0 && animation.Events[index - 1].Time > time)
+                int index = animation.events.Count;
+                while (index > 0 && animation.events[index - 1].time > time)
                 {
                     index--;
                 }
-                animation.Events.Insert(index, new Event(time, eventData));
+                animation.events.Insert(index, new Event(time, eventData));
             }
-            skeletonData.Animations.Add(animation);
+            skeletonData.animations.Add(animation);
             return this;
         }
 
-        public SkeletonData GetSkeletonData()
+        internal SkeletonData GetSkeletonData()
         {
             return skeletonData;
         }
