@@ -327,7 +327,9 @@ static partial class Scenes
         GameObject shade = Hidden(Make("Shade Overlay", Vector3.zero, canvas));
         GamePauseMenu pause = Menu<GamePauseMenu>("GamePauseMenu", canvas, "ContinueButton", "ComboListButton", "OptionsButton", "QuitButton");
         pause.shadeOverlay = shade;
-        pause.optionsMenu = Options(canvas, shade);
+        OptionsMenu options = Options(canvas, shade);
+        pause.optionsMenu = options;
+        pause.comboListMenu = options.combosMenu;
 
         MenuInput input = Make("Menu Input", Vector3.zero).AddComponent<MenuInput>();
         input.pauseMenu = Hidden(pause);

@@ -5,8 +5,11 @@ using CustomAudio;
 public class GamePauseMenu : UIList
 {
     public UIMenu optionsMenu;
+    public UIMenu comboListMenu;
 
     public GameObject shadeOverlay;
+
+    protected float lastTimescale;
 
     protected void OnDestroy()
     {
@@ -24,6 +27,9 @@ public class GamePauseMenu : UIList
         shadeOverlay.SetActive(true);
 
         AudioManager.Instance.StartMenuDamp();
+
+        lastTimescale = Time.timeScale;
+        Time.timeScale = 0;
     }
 
     protected override void OnCloseHandler()
@@ -33,6 +39,8 @@ public class GamePauseMenu : UIList
         shadeOverlay.SetActive(false);
 
         AudioManager.Instance.EndMenuDamp();
+
+        Time.timeScale = lastTimescale;
     }
 
     protected override void OnFocusHandler()
@@ -58,6 +66,7 @@ public class GamePauseMenu : UIList
                 break;
             case "ComboListButton":
                 Debug.Log("ComboList");
+                comboListMenu.Open();
                 break;
             case "OptionsButton":
                 Debug.Log("Options");

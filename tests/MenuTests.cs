@@ -162,7 +162,7 @@ public class MenuTests : World
     }
 
     [Fact]
-    public void PauseMenuOpensAndClosesOnMenuAndItsQuitSavesAndGoesToTheLevelMap()
+    public void PauseMenuStopsTheGameOpensTheComboListClosesOnMenuAndItsQuitSavesAndGoesToTheLevelMap()
     {
         SaveDataManager.CreateSaveSlot(0, true);
         LevelsManager.Instance.currentLevel = LevelsManager.Instance.levels[0];
@@ -170,8 +170,18 @@ public class MenuTests : World
         Press("M_Menu");
         GamePauseMenu pause = Assert.IsType<GamePauseMenu>(UIMenu.Top);
         Assert.True(pause.shadeOverlay.activeSelf);
+        // The game stands still under it; its combo list opens and Back returns to it
+        Vector3 position = PlayerActor.Instance.transform.position;
+        Hold("Horizontal", 10);
+        Assert.Equal(position, PlayerActor.Instance.transform.position);
+        Press("M_Down");
+        Press("M_Select");
+        Assert.IsType<ComboListMenu>(UIMenu.Top);
+        Press("M_Back");
+        Assert.Same(pause, UIMenu.Top);
         Press("M_Menu");
         Assert.Null(UIMenu.Top);
+        Assert.Equal(1, Time.timeScale);
         Assert.False(pause.gameObject.activeSelf);
         Press("M_Menu");
         SaveDataManager.ActiveSave.experience = 7;
