@@ -180,8 +180,8 @@ static partial class Scenes
     {
         LevelBase(-20, 20, -5);
         CyclopsBoss cyclops = MakeActor<CyclopsBoss>("Cyclops", new Vector3(5, -2, 0), Assets.Cyclops, new Vector2(5, 5), 150);
-        cyclops.clubCollisionPoint = Make("Club Point", new Vector3(-4, 0, 0), cyclops.transform);
-        cyclops.bashCollisionPoint = Make("Bash Point", new Vector3(-2, 0, 0), cyclops.transform);
+        cyclops.clubCollisionPoint = Make("Club Point", new Vector3(4, 0, 0), cyclops.transform).AddComponent<BoneFollower>().gameObject;
+        cyclops.bashCollisionPoint = Make("Bash Point", new Vector3(2, 0, 0), cyclops.transform).AddComponent<BoneFollower>().gameObject;
         cyclops.shockwaveObject = Assets.Shockwave;
         cyclops.movingShockwaveObject = Assets.MovingShockwave;
         cyclops.fistAttack = Hit(8, 20);

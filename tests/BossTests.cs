@@ -26,8 +26,12 @@ public class BossTests : World
         // Its footsteps shake the screen as it walks up; the third heavy attack is a bash
         StepUntil(() => GameCamera.Instance.IsScreenShaking() && Animation(cyclops) == "Run");
         StepUntil(() => Animation(cyclops) == "Fist Attack");
+        // The player runs past it to its right
+        Hold("Horizontal", 70);
         StepUntil(() => Animation(cyclops) == "Club Attack");
         StepUntil(() => Count<MovingShockwave>() == 1 && Count<Shockwave>() == 2);
+        // Facing the player on its right, its club lands in front of it
+        Assert.Contains(Object.FindObjectsOfType<Shockwave>(), w => !(w is MovingShockwave) && w.transform.position.x > cyclops.transform.position.x);
         StepUntil(() => Animation(cyclops) == "Bash Attack");
         StepUntil(() => Count<MovingShockwave>() == 2 && Count<Shockwave>() == 3);
         PlayerActor.Instance.InstaGib = true;

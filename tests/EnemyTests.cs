@@ -92,6 +92,8 @@ public class EnemyTests : World
         Scenes.Ranged("Ranged", new Vector3(3, -2, 0));
         StepUntil(() => Object.FindObjectOfType<AxeProjectile>() != null, 600);
         AxeProjectile axe = Object.FindObjectOfType<AxeProjectile>();
+        // Thrown from its front, beside the player; a step back lets it fly before it hits
+        player.transform.position = new Vector3(-3, -2, 0);
         Vector3 position = axe.transform.position;
         Quaternion spin = axe.visualObject.transform.rotation;
         Step();
