@@ -125,17 +125,10 @@ static partial class Scenes
         return bat;
     }
 
-    // The gameplay level: three arenas with every minion kind, the traps, a health pickup, stairs and a boulder between them
-
-    internal static void ForestScene()
+    // A spike trap that hurts enemies too, with three spikes
+    internal static SpikeTrap MakeSpikeTrap(string name, Vector3 position)
     {
-        LevelBase(-10, 100, 0);
-
-        MakeArena("Arena 1", 20, -4, false,
-            Melee("Melee Tribesman 1", new Vector3(26, -1, 0)), Melee("Melee Tribesman 2", new Vector3(27, -3, 0)),
-            Ranged("Ranged Tribesman 1", new Vector3(13, -2, 0)));
-
-        GameObject spikes = Make("Spike Trap", new Vector3(33, -2, 0));
+        GameObject spikes = Make(name, position);
         Box(spikes, new Vector2(2, 1), Vector2.zero, true);
         SpikeTrap spikeTrap = Assets.Clips(spikes.AddComponent<SpikeTrap>());
         spikeTrap.attack = Hit(5, 20);
@@ -146,6 +139,22 @@ static partial class Scenes
             spikeTrap.spikes[i] = Make("Spike " + i, new Vector3(i * 0.6f - 0.6f, -0.5f, 0), spikes.transform);
             spikeTrap.spikes[i].AddComponent<SpriteRenderer>().sprite = Assets.Sprite("spike");
         }
+        return spikeTrap;
+    }
+
+    // The gameplay level: three arenas with every minion kind, the traps, a health pickup, stairs and a boulder between them
+
+    internal static void ForestScene()
+    {
+        LevelBase(-10, 100, 0);
+
+        MakeArena("Arena 1", 20, -4, false,
+            Melee("Melee Tribesman 1", new Vector3(26, -1, 0)), Melee("Melee Tribesman 2", new Vector3(27, -3, 0)),
+            Ranged("Ranged Tribesman 1", new Vector3(13, -2, 0)));
+
+        // Inside arena 1, where its tribesmen walk to reach the player, one that comes up by itself
+        MakeSpikeTrap("Periodic Spike Trap", new Vector3(23, -2, 0)).IsPeriodic = true;
+        MakeSpikeTrap("Spike Trap", new Vector3(33, -2, 0));
 
         // A boulder the player's attacks break: a hitbox of its own
         GameObject boulder = Make("Boulder", new Vector3(37, -2, 0));

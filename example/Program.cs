@@ -5,6 +5,7 @@
 //   press NAME                  a button held for one frame
 //   key KEYCODE                 a key pressed for one frame (e.g. key BackQuote shows the debug toolbar)
 //   click LABEL                 clicks the debug toolbar's button whose label starts so, for one frame
+//   slide VALUE                 drags the debug toolbar's slider to VALUE, for one frame
 //   show                        what is on screen
 // Blank lines and lines starting with # are skipped. It ends at the input's end or when the game quits.
 using System;
@@ -68,6 +69,10 @@ static class Program
                     break;
                 case "click":
                     GUI.Click(line.Substring(words[0].Length).Trim());
+                    Run(1);
+                    break;
+                case "slide":
+                    GUI.Slide(float.Parse(words[1], CultureInfo.InvariantCulture));
                     Run(1);
                     break;
                 case "show":

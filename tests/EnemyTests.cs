@@ -171,14 +171,17 @@ public class EnemyTests : World
     }
 
     [Fact]
-    public void SpikeTrapHurtsThePlayerAndAnEnemyOnceWhenTriggeredAndAPeriodicOneCyclesByItself()
+    public void SpikeTrapHurtsThePlayerAndAnEnemyOnceWhenTriggeredAndAPeriodicOneCyclesByItselfHurtingAnEnemyOnIt()
     {
         PlayerActor player = Fight();
         MeleeTribesman melee = Scenes.Melee("Melee", new Vector3(2, -2, 0));
         SpikeTrap trap = Spikes(new Vector3(0, -2, 0), false);
         trap.damagesEnemies = true;
-        Transform spike = Spikes(new Vector3(20, -2, 0), true).spikes[0].transform;
-        StepUntil(() => player.Health < 100 && melee.Health < 30, 60);
+        MeleeTribesman walker = Scenes.Melee("Walker", new Vector3(20, -2, 0));
+        SpikeTrap periodic = Spikes(new Vector3(20, -2, 0), true);
+        periodic.damagesEnemies = true;
+        Transform spike = periodic.spikes[0].transform;
+        StepUntil(() => player.Health < 100 && melee.Health < 30 && walker.Health < 30, 60);
         // Until the spikes go in (they come out again while someone stays)
         Step(25);
         Assert.Equal(100 - trap.attack.damage, player.Health);

@@ -259,6 +259,7 @@ public class ProgressTests : World
 
         Input.PressKey(KeyCode.BackQuote);
         Step();
+        GUI.Slide(5);
         foreach (string label in labels)
         {
             GUI.Click(label);
@@ -267,7 +268,7 @@ public class ProgressTests : World
         Assert.Equal(player.MaxHealth, player.Health);
         Assert.Equal((100f, 100f), (Meter(player, "rage"), Meter(player, "runePower")));
         Assert.True(player.BashUnlocked && player.RageModeUnlocked && player.GodMode && player.InstaGib && bounds.enabled);
-        Assert.Equal(1, SaveDataManager.LoadAllSaveSlots()[0].freeSkillPoints);
+        Assert.Equal(5, SaveDataManager.LoadAllSaveSlots()[0].freeSkillPoints);
         Load("Level Map");
         Assert.All(Nodes(), n => Assert.True(n.Unlocked));
     }

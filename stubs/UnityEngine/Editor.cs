@@ -1,5 +1,6 @@
 // Stand-in for Unity's inspector attributes, immediate-mode GUI and Gizmos. GUI draws nothing: Button returns true
-// on the frame the host clicks its label (or the label's text before a ':'); Gizmos only take their calls.
+// on the frame the host clicks its label (or the label's text before a ':'), HorizontalSlider the value the host
+// drags it to on that frame; Gizmos only take their calls.
 using System;
 using System.Collections.Generic;
 
@@ -47,6 +48,7 @@ namespace UnityEngine
     public static class GUI
     {
         static List<string> clicks = new List<string>();
+        static float? slide;
 
         // Host only: clicks the button drawn in the next frame whose label is the text, or the text then ':'
         public static void Click(string labelStart)
@@ -54,9 +56,16 @@ namespace UnityEngine
             clicks.Add(labelStart);
         }
 
+        // Host only: drags the slider drawn in the next frame to the value
+        public static void Slide(float value)
+        {
+            slide = value;
+        }
+
         internal static void EndFrame()
         {
             clicks.Clear();
+            slide = null;
         }
 
         public static bool Button(Rect position, string text)
@@ -80,7 +89,7 @@ namespace UnityEngine
 
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
         {
-            return Mathf.Clamp(value, leftValue, rightValue);
+            return Mathf.Clamp(slide ?? value, leftValue, rightValue);
         }
 
         public static void BeginGroup(Rect position)
