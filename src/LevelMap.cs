@@ -19,7 +19,7 @@ public class LevelMap : MonoBehaviour
             bool previousCompleted = i > 0 && save.completedLevels.Contains(i - 1);
 
             nodes[i].Completed = completed;
-            nodes[i].Unlocked = i == 0 || completed || previousCompleted || i <= save.lastLevelIndex || save.unlockedAllLevels;
+            nodes[i].Unlocked = i == 0 || completed || previousCompleted || i <= save.lastLevelIndex;
         }
     }
 
@@ -28,10 +28,7 @@ public class LevelMap : MonoBehaviour
         // First frame: the nodes and the indicator have started
         if (focusedIndex < 0)
         {
-            int index = Mathf.Clamp(SaveDataManager.ActiveSave.lastLevelIndex, 0, nodes.Length - 1);
-            while (index > 0 && !nodes[index].Unlocked) index--;
-
-            FocusNode(index);
+            FocusNode(Mathf.Clamp(SaveDataManager.ActiveSave.lastLevelIndex, 0, nodes.Length - 1));
             return;
         }
 

@@ -80,8 +80,7 @@ public class LevelsManager : ScriptableObject {
 			if (!SaveDataManager.ActiveSave.completedLevels.Contains(levelIndex)) {
 				SaveDataManager.ActiveSave.completedLevels.Add(levelIndex);
 			}
-			bool hasNextLevel = levelIndex < (levels.Count-1);
-			if (hasNextLevel) {
+			if (levelIndex < (levels.Count-1)) {
 				++levelIndex;
 				SaveDataManager.ActiveSave.lastLevelIndex = levelIndex;
 			}
@@ -91,7 +90,7 @@ public class LevelsManager : ScriptableObject {
 			}
 			SaveDataManager.Save();
 
-			if (currentLevel.autoContinue && hasNextLevel) {
+			if (currentLevel.autoContinue && levelIndex < levels.Count) {
 				currentLevel = levels[levelIndex];
 				innerLevelIndex = 0;
 				NextScene();

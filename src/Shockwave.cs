@@ -18,10 +18,6 @@ public class Shockwave : MonoBehaviour {
 		HitHandler(collision);
 	}
 	
-	void OnTriggerStay2D(Collider2D collision) {
-		HitHandler(collision);
-	}
-	
 	protected void HitHandler(Collider2D collision) {
 		if (hasHit) {
 			return;

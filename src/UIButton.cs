@@ -6,11 +6,11 @@ public class UIButton : MonoBehaviour
 
     public void Focus()
     {
-        if (highlight != null) highlight.SetActive(true);
+        highlight.SetActive(true);
     }
 
     public void Defocus()
     {
-        if (highlight != null) highlight.SetActive(false);
+        highlight.SetActive(false);
     }
 }

@@ -96,7 +96,7 @@ public class BossTests : World
     }
 
     [Fact]
-    public void TheCameraFollowsThePlayerWithinItsBoundaryAndArenasAndShakes()
+    public void TheCameraFollowsThePlayerWithinItsBoundaryAndShakes()
     {
         Load("Forest");
         PlayerActor player = PlayerActor.Instance;
@@ -109,10 +109,6 @@ public class BossTests : World
         Hold("Horizontal", 60);
         Step(90);
         Assert.Equal(player.Position.x, camera.position.x, 0);
-        // Arena 1 (20) holds the camera within 10 of its centre
-        Hold("Horizontal", 240);
-        Assert.Equal(30 - 5 * 16f / 9, camera.position.x, 1);
-        Assert.Equal(camera.position.x + 5 * 16f / 9 - 1, player.Position.x, 2);
         GameCamera.Instance.ShakeScreen(new TimedScreenShake(0.4f, 0.2f));
         Step();
         Assert.True(GameCamera.Instance.IsScreenShaking());

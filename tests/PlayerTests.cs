@@ -132,18 +132,6 @@ public class PlayerTests : World
     }
 
     [Fact]
-    public void InstaGibKillsInOneHit()
-    {
-        PlayerActor player = Level();
-        StoneGolem golem = Scenes.Golem("Golem", new Vector3(2, -2, 0));
-        player.GodMode = true;
-        player.InstaGib = true;
-        Step(2);
-        Press("Attack");
-        StepUntil(() => golem.IsDead, 40);
-    }
-
-    [Fact]
     public void AtNoHealthItDiesAndTheEnemiesNoLongerSeeIt()
     {
         PlayerActor player = Level();

@@ -9,9 +9,6 @@ namespace CustomAudio
 
 		private float volume = 1f;
 		public float Volume {
-			get {
-				return volume;
-			}
 			set {
 				volume = value;
 				UpdateSourceVolume ();
@@ -19,9 +16,6 @@ namespace CustomAudio
 		}
 		private float categoryVolume = 1f;
 		public float CategoryVolume {
-			get {
-				return categoryVolume;
-			}
 			set {
 				categoryVolume = value;
 				UpdateSourceVolume ();

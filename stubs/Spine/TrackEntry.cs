@@ -28,7 +28,6 @@ namespace Spine
         // Kept and ignored: nothing is blended.
         public float MixDuration
         {
-            get { return mixDuration; }
             set { mixDuration = value; }
         }
 

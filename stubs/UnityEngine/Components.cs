@@ -12,15 +12,14 @@ namespace UnityEngine
         {
             get
             {
-                Camera[] cameras = FindObjectsOfType<Camera>();
-                foreach (Camera c in cameras)
+                foreach (Camera c in FindObjectsOfType<Camera>())
                 {
                     if (c.CompareTag("MainCamera"))
                     {
                         return c;
                     }
                 }
-                return cameras.Length > 0 ? cameras[0] : null;
+                return null;
             }
         }
     }

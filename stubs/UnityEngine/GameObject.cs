@@ -127,38 +127,27 @@ namespace UnityEngine
 
         public string tag
         {
-            get { return go.tag; }
             set { go.tag = value; }
         }
 
         public override string name
         {
             get { return go.name; }
-            set { go.name = value; }
         }
 
         public bool CompareTag(string value) { return go.CompareTag(value); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
     }
 
     // A component that the frame sends its messages to (Awake, Start, Update, ...), found by name.
     public class Behaviour : Component
     {
-        internal bool enabledValue = true;
         internal bool awoken;
         internal bool started;
-
-        public bool enabled
-        {
-            get { return enabledValue; }
-            set { enabledValue = value; }
-        }
     }
 
     public class MonoBehaviour : Behaviour

@@ -58,7 +58,7 @@ namespace UnityEngine
 
         static bool Live(Behaviour b)
         {
-            return !b.destroyed && !b.pendingDestroy && b.enabledValue && b.go.activeInHierarchy && !b.go.pendingDestroy;
+            return !b.destroyed && !b.pendingDestroy && b.go.activeInHierarchy && !b.go.pendingDestroy;
         }
 
         internal static void AwakeTree(GameObject go)

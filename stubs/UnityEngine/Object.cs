@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Object: names, Destroy at the frame's end, destroyed objects comparing == null,
 // Instantiate copying a GameObject tree with its serialized fields, DontDestroyOnLoad, FindObjectsOfType.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -92,16 +91,6 @@ namespace UnityEngine
             return FindObjectsOfType<T>().FirstOrDefault();
         }
 
-        public static GameObject Instantiate(GameObject original)
-        {
-            return Cloner.Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static GameObject Instantiate(GameObject original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, null, true, position, rotation);
@@ -114,7 +103,7 @@ namespace UnityEngine
     }
 
     // Copies a GameObject tree as Unity's serializer does: public and [SerializeField] fields,
-    // [Serializable] classes, arrays and lists deep, references inside the tree pointing at the copies.
+    // [Serializable] classes deep, references inside the tree pointing at the copies.
     static class Cloner
     {
         public static GameObject Clone(GameObject original, Transform parent, bool placed, Vector3 position, Quaternion rotation)
@@ -157,10 +146,6 @@ namespace UnityEngine
                     continue;
                 }
                 Component cc = copy.AddComponent(c.GetType());
-                if (c is Behaviour)
-                {
-                    ((Behaviour)cc).enabledValue = ((Behaviour)c).enabledValue;
-                }
                 map[c] = cc;
                 pairs.Add(new KeyValuePair<Component, Component>(c, cc));
             }
@@ -174,7 +159,7 @@ namespace UnityEngine
 
         static bool IsSerialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
+            if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0)
             {
                 return false;
             }
@@ -190,14 +175,6 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t))
             {
                 return true;
-            }
-            if (t.IsArray)
-            {
-                return IsSerializableType(t.GetElementType());
-            }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return IsSerializableType(t.GetGenericArguments()[0]);
             }
             return t.IsClass && !typeof(Delegate).IsAssignableFrom(t) && (t.Attributes & TypeAttributes.Serializable) != 0;
         }
@@ -228,26 +205,7 @@ namespace UnityEngine
                 return map.TryGetValue((Object)value, out mapped) ? mapped : value;
             }
             Type t = value.GetType();
-            if (value is Array)
-            {
-                Array source = (Array)value;
-                Array copy = Array.CreateInstance(t.GetElementType(), source.Length);
-                for (int i = 0; i < source.Length; i++)
-                {
-                    copy.SetValue(CopyValue(source.GetValue(i), map), i);
-                }
-                return copy;
-            }
-            if (value is IList)
-            {
-                IList copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in (IList)value)
-                {
-                    copy.Add(CopyValue(item, map));
-                }
-                return copy;
-            }
-            object instance = t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : RuntimeHelpers.GetUninitializedObject(t);
+            object instance = Activator.CreateInstance(t);
             CopyFields(value, instance, t, map);
             return instance;
         }

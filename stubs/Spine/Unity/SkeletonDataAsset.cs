@@ -9,7 +9,7 @@ namespace Spine.Unity
         private SkeletonData skeletonData = new SkeletonData();
 
         // Called by the host, which builds the data in place of Spine's exported file:
-        // an animation of that many seconds with its events as name and time pairs, e.g.
+        // an animation of that many seconds with its events as name and time pairs in time order, e.g.
         // asset.AddAnimation("Idle", 1f).AddAnimation("Fist Attack", 0.8f, "AttackBegin", 0.3f, "AttackEnd", 0.5f).
         public SkeletonDataAsset AddAnimation(string name, float duration, params object[] eventsAsNameTimePairs)
         {
@@ -24,14 +24,7 @@ namespace Spine.Unity
                     eventData = new EventData(eventName);
                     skeletonData.events.Add(eventData);
                 }
-
-                // Keep the events in time order.
-                int index = animation.events.Count;
-                while (index > 0 && animation.events[index - 1].time > time)
-                {
-                    index--;
-                }
-                animation.events.Insert(index, new Event(time, eventData));
+                animation.events.Add(new Event(time, eventData));
             }
             skeletonData.animations.Add(animation);
             return this;
