@@ -82,7 +82,7 @@ public class BruteEnemyMinion : EnemyMinion
 		
 		// Make sure we're looking at the right direction
 		int shouldFaceSide = (Player.Position.x < Position2D.x) ? 1 : -1;
-		if (targetSide != shouldFaceSide) {
+		if (targetSide != shouldFaceSide && cameraBounds.ContainsX(Player.Position.x + shouldFaceSide * minCameraEdgePadding)) {
 			// Flip our facing side as well, this will be the convention we use to use later.
 			targetSide = shouldFaceSide;
 			CalcTargetRelativeLocation();

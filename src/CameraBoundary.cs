@@ -97,9 +97,9 @@ public class CameraBoundary : MonoBehaviour
 			return prev.y;
 		}
 		
-		// If the x position is beyond the rightmost boundary, then it is just the height of that
+		// If the x position is at or beyond the rightmost boundary, then it is just the height of that
 		//  vertice.
-		if(next.x < xPos)
+		if(next.x <= xPos)
 		{
 			return next.y;
 		}

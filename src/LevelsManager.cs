@@ -80,7 +80,8 @@ public class LevelsManager : ScriptableObject {
 			if (!SaveDataManager.ActiveSave.completedLevels.Contains(levelIndex)) {
 				SaveDataManager.ActiveSave.completedLevels.Add(levelIndex);
 			}
-			if (levelIndex < (levels.Count-1)) {
+			bool hasNextLevel = levelIndex < (levels.Count-1);
+			if (hasNextLevel) {
 				++levelIndex;
 				SaveDataManager.ActiveSave.lastLevelIndex = levelIndex;
 			}
@@ -90,7 +91,7 @@ public class LevelsManager : ScriptableObject {
 			}
 			SaveDataManager.Save();
 
-			if (currentLevel.autoContinue && levelIndex < levels.Count) {
+			if (currentLevel.autoContinue && hasNextLevel) {
 				currentLevel = levels[levelIndex];
 				innerLevelIndex = 0;
 				NextScene();

@@ -161,6 +161,9 @@ public class SceneTransitioner : MonoBehaviour {
 		transitionAction = TransitionAction.Quit;
 		SetupFadeParameters(fadeDuration, fadeDuration);
 		
+		if (OnFadeOutStart != null) {
+			OnFadeOutStart(targetScene);
+		}
 		transitionState = TransitionStage.FadeOut;
 	}
 	

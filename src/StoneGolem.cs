@@ -66,7 +66,7 @@ public class StoneGolem : EnemyMinion {
     }
 
     int playerSide = this.Player.Position.x < this.Position2D.x ? 1 : -1;
-    if (this.targetSide != playerSide) {
+    if (this.targetSide != playerSide && cameraBounds.ContainsX(this.Player.Position.x + playerSide * this.minCameraEdgePadding)) {
       this.targetSide = playerSide;
       this.CalcTargetRelativeLocation();
     }

@@ -283,7 +283,7 @@ public class TitanBoss : EnemyBoss {
             this.attackLocation.transform.position,
             Quaternion.identity);
           ms = obj.GetComponent<MovingShockwave>();
-          ms.attack = this.bashShockwaveAttack;
+          ms.attack = this.bashShardsAttack;
           ms.Direction = (Quaternion.AngleAxis(shards[d], Vector3.forward) * Vector2.down);
         }
         break;

@@ -182,7 +182,7 @@ public class TribalChiefBoss : EnemyBoss
                     dashCooldown.Step();
                     this.targetLocation = this.Position2D;
                     this.ActiveState = State.Idle;
-                    if (dashCooldown.Done)
+                    if (dashCooldown.Done && Player != null)
                     {
                         dashPhase = DashPhase.Dashing;
                         var desiredPosition = this.rigidBody.position;

@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -60,6 +61,15 @@ public class BossTests : World
         StepUntil(() => Animation(chief) == "Dash");
         StepUntil(() => Count<DustTrail>() > 1);
         StepUntil(() => Animation(chief) != "Dash");
+        // The player dead, it waits for its next dash
+        Scenes.Field(PlayerActor.Instance, "health", 0);
+        TextWriter stdout = System.Console.Out;
+        StringWriter log = new StringWriter();
+        System.Console.SetOut(log);
+        Step(300);
+        System.Console.SetOut(stdout);
+        Assert.DoesNotContain("error", log.ToString());
+        Assert.Equal("Idle", Animation(chief));
     }
 
     [Fact]
@@ -72,6 +82,7 @@ public class BossTests : World
         StepUntil(() => Count<Shockwave>() == 1);
         StepUntil(() => Animation(titan) == "Bash Attack");
         StepUntil(() => Count<MovingShockwave>() == 5);
+        Assert.All(Object.FindObjectsOfType<MovingShockwave>(), shard => Assert.Same(titan.bashShardsAttack, shard.attack));
         StepUntil(() => Find<TitanBossOrbInitiator>() != null);
         TitanBossOrb orb = null;
         StepUntil(() => (orb = Find<TitanBossOrb>()) != null);
@@ -114,5 +125,9 @@ public class BossTests : World
         Assert.True(GameCamera.Instance.IsScreenShaking());
         Assert.NotEqual(GameCamera.Instance.camPosition.x, camera.position.x);
         StepUntil(() => !GameCamera.Instance.IsScreenShaking(), 15);
+        // At a boundary's last vertex, its height
+        CameraBoundary boundary = camera.GetComponent<CameraBoundary>();
+        boundary.bottomVertices.Add(new Vector2(0, -3));
+        Assert.Equal(-3, boundary.GetBottomBoundary(0));
     }
 }

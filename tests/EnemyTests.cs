@@ -144,6 +144,19 @@ public class EnemyTests : World
     }
 
     [Fact]
+    public void AGolemOrTrollOnThePlayersSideNearTheViewsEdgeGoesRoundToItsOtherSide()
+    {
+        PlayerActor player = Fight();
+        player.GodMode = true;
+        // The left boundary holds the camera: the player stands near the view's left edge
+        GameCamera.Instance.GetComponent<CameraBoundary>().leftBoundary = -10;
+        player.transform.position = new Vector3(-7, -2, 0);
+        Step(120);
+        EnemyMinion[] enemies = { Scenes.Golem("Golem", new Vector3(-9.5f, -2, 0)), Scenes.Troll("Troll", new Vector3(-9.5f, -1, 0)) };
+        StepUntil(() => enemies.All(e => e.transform.position.x > player.Position.x + 1), 600);
+    }
+
+    [Fact]
     public void BatFliesAtThePlayerAndHurtsIt()
     {
         PlayerActor player = Fight();

@@ -130,16 +130,23 @@ public class ProgressTests : World
     }
 
     [Fact]
-    public void ALevelThatAutoContinuesGoesOnToTheNextLevel()
+    public void ALevelThatAutoContinuesGoesOnToTheNextLevelAndTheLastOneToTheMap()
     {
         SaveDataManager.CreateSaveSlot(0, true);
         LevelsManager.Instance.levels[2].autoContinue = true;
+        LevelsManager.Instance.levels[3].autoContinue = true;
         LevelsManager.Instance.PlayLevel(2);
         Arrive("Tribal Chief Boss");
         LevelsManager.Instance.NextScene();
         Arrive("Titan Boss");
         Assert.Equal(new[] { 2 }, SaveDataManager.ActiveSave.completedLevels);
         Assert.Equal(3, LevelsManager.Instance.CurrentLevelIndex);
+        foreach (string scene in new[] { "Outro Cinematic", "Credits", "Level Map" })
+        {
+            LevelsManager.Instance.NextScene();
+            Arrive(scene);
+        }
+        Assert.Equal(new[] { 2, 3 }, SaveDataManager.ActiveSave.completedLevels);
     }
 
     [Fact]

@@ -121,5 +121,7 @@ public class SaveAudioTests : World
         Assert.Null(map.Source);
         Assert.Null(click.Source);
         Assert.DoesNotContain(audio.GetComponents<AudioSource>(), s => s.isPlaying);
+        // The same music asked for again plays anew
+        Assert.True(audio.PlayMusic("Music_Map").Source.isPlaying);
     }
 }

@@ -179,7 +179,9 @@ namespace CustomAudio
 				return null;
 			}
 
-			return Play (sample.clip, sample.Settings);
+			AudioSettings settings = sample.Settings;
+			settings.volume *= volume;
+			return Play (sample.clip, settings);
 		}
 
 		public Audio Play (AudioClip clip, AudioSettings settings)
@@ -223,6 +225,7 @@ namespace CustomAudio
 			while (activeAudio.Count > 0) {
 				FreeAudio (activeAudio [0]);
 			}
+			musicAudio = null;
 		}
 
 		public void StopMusic ()
