@@ -213,7 +213,7 @@ public class BruteEnemyMinion : EnemyMinion
 			break;
 		case "BashHitFloor":
 			AudioManager.Instance.Play(bashHitFloorSound, 1.0f, "Effects");
-			GameCamera.Instance.ShakeScreen(new TimedScreenShake(0.4f, 0.2f, true));
+			GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
 			GameObject shockwave = GameObject.Instantiate(bashShockwaveObject, transform.position + new Vector3(0.0f, 0.2f, 0.0f), Quaternion.identity);
 			Shockwave sw = shockwave.GetComponent<Shockwave>();
 			sw.attack = bashAttack;

@@ -233,7 +233,7 @@ public class CyclopsBoss : EnemyBoss
 			break;
 		case "ClubHitFloor":
 			AudioManager.Instance.Play(clubHitFloorSound, 1.0f, "Effects");
-			GameCamera.Instance.ShakeScreen(new TimedScreenShake(0.4f, 0.2f, true));
+			GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
 			wave = GameObject.Instantiate(shockwaveObject, new Vector2(clubCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
 			sw = wave.GetComponent<Shockwave>();
 			sw.attack = clubAttack;
@@ -244,7 +244,7 @@ public class CyclopsBoss : EnemyBoss
 			break;
 		case "BashHitFloor":
 			AudioManager.Instance.Play(bashHitFloorSound, 1.0f, "Effects");
-			GameCamera.Instance.ShakeScreen(new TimedScreenShake(0.4f, 0.2f, true));
+			GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
 			wave = GameObject.Instantiate(shockwaveObject, new Vector2(bashCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
 			sw = wave.GetComponent<Shockwave>();
 			sw.attack = bashAttack;
@@ -259,12 +259,12 @@ public class CyclopsBoss : EnemyBoss
 			AudioManager.Instance.Play(attackSwipeSound, 1.0f, "Effects");
 			break;
 		case "Footstep":
-			GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.2f, 0.2f));
+			GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.LightIntensity, ScreenShake.QuickDuration));
 			AudioManager.Instance.Play((footstepSoundIndex == 0) ? footstepSoundA : footstepSoundB, 1.0f, "Effects");
 			footstepSoundIndex = 1 - footstepSoundIndex;
 			break;
 		case "DeathHitFloor":
-			GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.8f, 0.5f));
+			GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.HeavyIntensity, ScreenShake.MediumDuration));
 			AudioManager.Instance.Play(deathHitFloorSound, 1.0f, "Effects");
 			break;
 		default:

@@ -196,7 +196,7 @@ public class StoneGolem : EnemyMinion {
         break;
       case "BashHitFloor":
         AudioManager.Instance.Play(this.bashHitFloorSound);
-        GameCamera.Instance.ShakeScreen(new TimedScreenShake(0.4f, 0.2f));
+        GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration));
         GameObject swObj = GameObject.Instantiate(
           this.bashShockwavePrefab,
           this.transform.position + new Vector3(0, 0.2f),
@@ -219,7 +219,7 @@ public class StoneGolem : EnemyMinion {
       case "Footstep":
         break;
       case "DeathHitFloor":
-        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.8f, 0.5f));
+        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.HeavyIntensity, ScreenShake.MediumDuration));
         break;
       default:
         Debug.LogWarning("EnemyMinion: uncaught animation event " + e.Data.Name);

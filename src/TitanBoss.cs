@@ -258,7 +258,7 @@ public class TitanBoss : EnemyBoss {
         break;
       case "FistHitFloor":
         AudioManager.Instance.Play(this.hitFloorSound);
-        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.4f, 0.2f));
+        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration));
         obj = GameObject.Instantiate(
           this.fistShockwavePrefab,
           this.attackLocation.transform.position,
@@ -268,7 +268,7 @@ public class TitanBoss : EnemyBoss {
         break;
       case "BashHitFloor":
         AudioManager.Instance.Play(this.hitFloorSound);
-        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.6f, 0.2f));
+        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.6f, ScreenShake.QuickDuration));
         obj = GameObject.Instantiate(
           this.bashShockwavePrefab,
           this.attackLocation.transform.position,
@@ -300,7 +300,7 @@ public class TitanBoss : EnemyBoss {
         }
         break;
       case "ScreenShake":
-        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.4f, 0.2f));
+        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration));
         break;
       case "ArmsOver":
         this.armsRenderer.MeshRenderer.sortingLayerName = "Default";

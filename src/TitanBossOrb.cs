@@ -34,7 +34,7 @@ public class TitanBossOrb : MonoBehaviour {
         Shockwave shockwave = obj.GetComponent<Shockwave>();
         shockwave.attack = this.attack;
         AudioManager.Instance.Play(this.impactSound).Pitch += Random.Range(-0.1f, 0.1f);
-        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.1f, 0.2f));
+        GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.1f, ScreenShake.QuickDuration));
         Destroy(this.gameObject);
       }
     } else {

@@ -357,8 +357,7 @@ public class TribalChiefBoss : EnemyBoss
                 break;
             case "BashHitFloor":
                 AudioManager.Instance.Play(bashHitFloorSound, 1f, "Effects");
-                var shake = new TimedScreenShake(0.4f, 0.2f, true);
-                GameCamera.Instance.ShakeScreen(shake);
+                GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
                 GameObject wave = Instantiate(bashShockwaveObject, transform.position + new Vector3(0, 0.2f, 0), Quaternion.identity);
                 Shockwave shockWave = wave.GetComponent<Shockwave>();
                 shockWave.attack = bashAttack;
@@ -367,12 +366,12 @@ public class TribalChiefBoss : EnemyBoss
                 AudioManager.Instance.Play(attackSwipeSound, 1f, "Effects");
                 break;
             case "Footstep":
-                GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.2f, 0.2f));
+                GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.LightIntensity, ScreenShake.QuickDuration));
                 AudioManager.Instance.Play(footstepSoundIndex == 0 ? footstepSoundA : footstepSoundB, 1f, "Effects");
                 footstepSoundIndex = 1 - footstepSoundIndex;
                 break;
             case "DeathHitFloor":
-                GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(0.8f, 0.5f));
+                GameCamera.Instance.ShakeScreen(new SmoothTimedScreenShake(ScreenShake.HeavyIntensity, ScreenShake.MediumDuration));
                 AudioManager.Instance.Play(deathHitFloorSound, 1f, "Effects");
                 break;
             default:
