@@ -76,7 +76,7 @@ public class GamePauseMenu : UIList
                 Debug.Log("Quit");
 
                 SaveDataManager.Save();
-                SceneTransitioner.Instance.LoadScene("Level Map", 0.3f);
+                SceneTransitioner.Instance.LoadScene("Level Map", SceneTransitioner.MenuTransitionDuration);
                 break;
         }
     }

@@ -59,7 +59,7 @@ public class LevelMapMenu : UIList
                 break;
             case "QuitButton":
                 Debug.Log("Quit");
-                SceneTransitioner.Instance.LoadScene("Main Menu", 0.3f);
+                SceneTransitioner.Instance.LoadScene("Main Menu", SceneTransitioner.MenuTransitionDuration);
                 break;
         }
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.IO;
 
 public static class SaveDataManager {
-	private const int SlotCount = 5; // five save slots
+	public const int SlotCount = 5; // five save slots
 	
 	// The save being played, a fresh one until a slot is chosen
 	public static SaveData ActiveSave { get; private set; } = new SaveData();

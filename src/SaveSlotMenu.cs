@@ -59,9 +59,9 @@ public class SaveSlotMenu : UIMenu
 
         // Build visualizers
         slotsContainer.transform.localPosition = Vector3.zero;
-        visualizers = new SaveDataVisualizer[5];
+        visualizers = new SaveDataVisualizer[SaveDataManager.SlotCount];
 
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < SaveDataManager.SlotCount; i++)
         {
             float heightOffset = Camera.main.orthographicSize * -0.4f;
             Vector2 spawnPosition = new Vector2(i * slotOffsetAmount, heightOffset);
@@ -181,8 +181,8 @@ public class SaveSlotMenu : UIMenu
                 if (inputType == UIInputType.Left) selectedSlot--;
                 else selectedSlot++;
 
-                if (selectedSlot < 0) selectedSlot += 5;
-                if (selectedSlot >= 5) selectedSlot -= 5;
+                if (selectedSlot < 0) selectedSlot += SaveDataManager.SlotCount;
+                if (selectedSlot >= SaveDataManager.SlotCount) selectedSlot -= SaveDataManager.SlotCount;
 
                 selectedVisualizer.Defocus();
 
