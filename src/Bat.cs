@@ -41,7 +41,7 @@ public class Bat : EnemyMinion {
 			targetLocation = Player.Position2D+new Vector2(0f, -0.2f)+randomOffset;
 		}
 		
-		desiredMovement = ((Vector3)(targetLocation-Position2D).normalized)*maxSpeed;
+		desiredMovement = (targetLocation-Position2D).normalized*maxSpeed;
 		Vector2 steering = Vector2.ClampMagnitude(((Vector2)desiredMovement)-movementVector, maxSteering);
 		movementVector = Vector2.ClampMagnitude(movementVector+steering, maxSpeed);
 		velocityVector = movementVector;
@@ -56,7 +56,7 @@ public class Bat : EnemyMinion {
 		// animate sprite
 		if (ActiveState != State.Hit) {
 			if (desiredMovement.x != 0) {
-				flipFacingDirection = (desiredMovement.x >= 0) ? true : false;
+				flipFacingDirection = desiredMovement.x >= 0;
 			}
 		
 			if (activeEntry == null || activeEntry.Animation == null || activeEntry.Animation.Name != "Idle") {
@@ -131,7 +131,7 @@ public class Bat : EnemyMinion {
 			ActiveState = State.Hit;
 			Vector2 displacement = transform.position-attacker.position;
 			knockbackVector = displacement.normalized*attack.knockback;
-			flipFacingDirection = (attacker.position.x >= transform.position.x) ? true : false;
+			flipFacingDirection = attacker.position.x >= transform.position.x;
 			activeEntry = skeleton.state.SetAnimation(0, "Hit", false);
 			activeEntry.mixDuration = 0;
 		}

@@ -135,7 +135,7 @@ public class BruteEnemyMinion : EnemyMinion
 		// Handle walking to the right location
 		if (!reachedTargetLocation) {
 			Vector2 directionVector = targetLocation - Position2D;
-			desiredMovement = (Vector3) (directionVector.normalized * moveSpeed);
+			desiredMovement = directionVector.normalized * moveSpeed;
 		} else {
 			desiredMovement = new Vector3(0.0f, 0.0f, 0.0f);
 		}
@@ -260,7 +260,7 @@ public class BruteEnemyMinion : EnemyMinion
 			ActiveState = State.Hit;
 			hitsCounter++;
 			Vector2 directionVector = transform.position - attacker.position;
-			knockbackVector = (Vector3) (directionVector.normalized * attack.knockback);
+			knockbackVector = directionVector.normalized * attack.knockback;
 			flipFacingDirection = attacker.position.x < transform.position.x;
 		
 			activeEntry = skeleton.state.SetAnimation(0, "Hit", false);
@@ -301,8 +301,8 @@ public class BruteEnemyMinion : EnemyMinion
 		
 		if (Player != null) {
 			Gizmos.color = Color.yellow;
-			Gizmos.DrawWireCube((Vector3) (Player.Position2D - new Vector2(minXDist + targetLocationSize.x / 2.0f, 0)), targetLocationSize);
-			Gizmos.DrawWireCube((Vector3) (Player.Position2D + new Vector2(minXDist + targetLocationSize.x / 2.0f, 0)), targetLocationSize);
+			Gizmos.DrawWireCube(Player.Position2D - new Vector2(minXDist + targetLocationSize.x / 2.0f, 0), targetLocationSize);
+			Gizmos.DrawWireCube(Player.Position2D + new Vector2(minXDist + targetLocationSize.x / 2.0f, 0), targetLocationSize);
 		}
 		
 		if (targetRelativeLocation != Vector2.zero) {

@@ -139,7 +139,7 @@ public class CyclopsBoss : EnemyBoss
 		// Handle walking to the right location
 		if (!ReachedTargetLocation) {
 			Vector2 directionVector = targetLocation - Position2D;
-			desiredMovement = (Vector3) (directionVector.normalized * moveSpeed);
+			desiredMovement = directionVector.normalized * moveSpeed;
 		} else {
 			desiredMovement = new Vector3(0.0f, 0.0f, 0.0f);
 		}
@@ -234,10 +234,10 @@ public class CyclopsBoss : EnemyBoss
 		case "ClubHitFloor":
 			AudioManager.Instance.Play(clubHitFloorSound, 1.0f, "Effects");
 			GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
-			wave = GameObject.Instantiate(shockwaveObject, new Vector2(clubCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
+			wave = GameObject.Instantiate(shockwaveObject, new Vector2(clubCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity);
 			sw = wave.GetComponent<Shockwave>();
 			sw.attack = clubAttack;
-			movingWave = GameObject.Instantiate(movingShockwaveObject, new Vector2(clubCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
+			movingWave = GameObject.Instantiate(movingShockwaveObject, new Vector2(clubCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity);
 			msw = movingWave.GetComponent<MovingShockwave>();
 			msw.Direction = new Vector2(flipFacingDirection ? -1 : 1, 0);
 			msw.attack = clubAttack;
@@ -245,11 +245,11 @@ public class CyclopsBoss : EnemyBoss
 		case "BashHitFloor":
 			AudioManager.Instance.Play(bashHitFloorSound, 1.0f, "Effects");
 			GameCamera.Instance.ShakeScreen(new TimedScreenShake(ScreenShake.MediumIntensity, ScreenShake.QuickDuration, true));
-			wave = GameObject.Instantiate(shockwaveObject, new Vector2(bashCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
+			wave = GameObject.Instantiate(shockwaveObject, new Vector2(bashCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity);
 			sw = wave.GetComponent<Shockwave>();
 			sw.attack = bashAttack;
 			for (int dir = -1; dir < 2; dir += 2) {
-				movingWave = GameObject.Instantiate(movingShockwaveObject, new Vector2(bashCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity) as GameObject;
+				movingWave = GameObject.Instantiate(movingShockwaveObject, new Vector2(bashCollisionPoint.transform.position.x, transform.position.y + 0.2f), Quaternion.identity);
 				msw = movingWave.GetComponent<MovingShockwave>();
 				msw.Direction = new Vector2(dir, 0);
 				msw.attack = bashAttack;

@@ -192,7 +192,7 @@ public class GameCamera : MonoBehaviour
 	private void RestrictPlayerToView()
 	{
 		VisualBounds bounds = Player.visualBounds;
-		Vector2 position = (Vector2)Player.transform.position;
+		Vector2 position = Player.transform.position;
 
 		position.x = Mathf.Max(position.x, camPosition.x - cameraHalfWidth  - bounds.xMin);
 		position.x = Mathf.Min(position.x, camPosition.x + cameraHalfWidth  - bounds.xMax);

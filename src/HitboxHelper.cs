@@ -30,7 +30,7 @@ public class HitboxHelper : MonoBehaviour
         }
     }
 
-    new private void OnDestroy()
+    private void OnDestroy()
     {
         for (int i = 0; i < hitboxes.Length; ++i)
         {

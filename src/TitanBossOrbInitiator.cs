@@ -14,7 +14,7 @@ public class TitanBossOrbInitiator : MonoBehaviour {
     this.transform.Translate(Vector2.up * this.moveSpeed * Time.deltaTime);
     if (this.transform.position.y >= this.targetHeight) {
       if (PlayerActor.Instance != null) {
-        GameObject obj = Instantiate(this.orbPrefab, (Vector3) PlayerActor.Instance.Position2D, Quaternion.identity);
+        GameObject obj = Instantiate(this.orbPrefab, PlayerActor.Instance.Position2D, Quaternion.identity);
         TitanBossOrb orb = obj.GetComponent<TitanBossOrb>();
         orb.attack = this.attack;
       }
