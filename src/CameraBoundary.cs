@@ -105,9 +105,7 @@ public class CameraBoundary : MonoBehaviour
 		}
 		
 		// Otherwise, we are in the middle of two boundaries so we must interpolate between the two
-		float result = Vector2.Lerp(prev, next, (xPos - prev.x) / (next.x - prev.x)).y;
-
-		return result;
+		return Vector2.Lerp(prev, next, (xPos - prev.x) / (next.x - prev.x)).y;
 	}
 	
 	/// <summary>

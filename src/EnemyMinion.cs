@@ -204,8 +204,8 @@ public class EnemyMinion : Enemy
 	public override void TakeDamage(Attack attack, Transform attacker)
 	{
 		this.health -= attack.Damage;
-		CustomAudio.Audio s = AudioManager.Instance.Play(this.hitSound, 1, "Effects");
-		s.Pitch += UnityEngine.Random.Range(-0.1f, 0.1f);
+		CustomAudio.Audio hitAudio = AudioManager.Instance.Play(this.hitSound, 1, "Effects");
+		hitAudio.Pitch += UnityEngine.Random.Range(-0.1f, 0.1f);
 
 		if (this.isStateInterruptable)
 		{

@@ -146,7 +146,7 @@ public class GameCamera : MonoBehaviour
 		cameraPosition.z = zPosition;
 		
 		// change in camera position, passed on to the OnMove event
-		Vector2 previousCameraPosition = cameraPosition - transform.position;
+		Vector2 changeInPosition = cameraPosition - transform.position;
 		
 		transform.position = cameraPosition;
 		
@@ -154,7 +154,7 @@ public class GameCamera : MonoBehaviour
 		
 		// Trigger the OnMove event
 		if (OnMove != null) {
-			OnMove(previousCameraPosition);
+			OnMove(changeInPosition);
 		}
 	}
 	

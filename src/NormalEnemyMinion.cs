@@ -434,14 +434,14 @@ public class NormalEnemyMinion : EnemyMinion
 		}
 
 		float targetX = this.targetSide * (this.minXDist + center + (size.x / 2f));
-		Vector2 targetLocation = new Vector2(targetX, 0);
+		Vector2 centerPos = new Vector2(targetX, 0);
 
 		if (!relativeToPlayer)
 		{
-			targetLocation += this.Player.Position2D;
+			centerPos += this.Player.Position2D;
 		}
 
-		return new Bounds2D(targetLocation, size);
+		return new Bounds2D(centerPos, size);
 	}
 
 	protected override void OnDrawGizmosSelected()

@@ -37,7 +37,7 @@ public class SpikeTrap : MonoBehaviour
 
     private float extrudeDistance = 0.5f;
     private float extrudeSpeed = 6f;
-    private float retrectSpeed = 5f;
+    private float retractSpeed = 5f;
     private float extrudeIdleTime = 0.5f;
     
     // Start is called before the first frame update
@@ -93,7 +93,7 @@ public class SpikeTrap : MonoBehaviour
                 }
                 break;
             case State.Retract:
-                extrudeProgress -= retrectSpeed * Time.deltaTime;
+                extrudeProgress -= retractSpeed * Time.deltaTime;
                 if (extrudeProgress <= 0)
                 {
                     extrudeProgress = 0;

@@ -24,7 +24,7 @@ public class StoneGolem : EnemyMinion {
   protected Vector2 targetRelativeLocation = Vector2.zero;
   protected float minXDist = 2f;
   protected Vector2 targetLocationSize = new Vector2(3f, 2f);
-  protected float bashMinYDist = 15f;
+  protected float bashMaxXDist = 15f;
   protected float locationReachRadius = 0.5f;
   protected int targetSide = 1;
 
@@ -88,7 +88,7 @@ public class StoneGolem : EnemyMinion {
     if (atTargetLocation
         || (this.attackHits >= this.attackHitsBeforeBash
           && targetZone.ContainsY(this.Position2D.y)
-          && Mathf.Abs(this.Player.Position2D.x - this.Position2D.x) <= this.bashMinYDist)) {
+          && Mathf.Abs(this.Player.Position2D.x - this.Position2D.x) <= this.bashMaxXDist)) {
 
       // Prepare for attack
       this.attackFuse.Step();
@@ -306,8 +306,8 @@ public class StoneGolem : EnemyMinion {
       Gizmos.DrawWireCube(Player.Position2D - new Vector2(this.minXDist + this.targetLocationSize.x / 2, 0), this.targetLocationSize);
       Gizmos.DrawWireCube(Player.Position2D + new Vector2(this.minXDist + this.targetLocationSize.x / 2, 0), this.targetLocationSize);
       Gizmos.color = Color.yellow;
-      Gizmos.DrawLine(Player.Position2D, Player.Position2D - new Vector2(this.bashMinYDist, 0));
-      Gizmos.DrawLine(Player.Position2D, Player.Position2D + new Vector2(this.bashMinYDist, 0));
+      Gizmos.DrawLine(Player.Position2D, Player.Position2D - new Vector2(this.bashMaxXDist, 0));
+      Gizmos.DrawLine(Player.Position2D, Player.Position2D + new Vector2(this.bashMaxXDist, 0));
     }
     if (this.targetRelativeLocation != Vector2.zero) {
       if (Player != null) {

@@ -117,9 +117,9 @@ public class TribalChiefBoss : EnemyBoss
             }
             else if (!bashCooldown.Done)
             {
-                bool playerOnRight = Player.Position2D.x < Position2D.x;
+                bool playerOnLeft = Player.Position2D.x < Position2D.x;
 
-                int side = playerOnRight ? 1 : -1;
+                int side = playerOnLeft ? 1 : -1;
                 this.targetLocation = new Vector2(Player.Position2D.x + axeAttackRange.x * side, Mathf.Clamp(this.Position2D.y, Player.Position2D.y - axeAttackRange.y, Player.Position2D.y + axeAttackRange.y));
 
                 // Axe Attack
